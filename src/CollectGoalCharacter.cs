@@ -289,7 +289,7 @@ public class CollectGoalCharacter : MonoBehaviour
     /// Either queues the animation after delay or replaces the current one, and stops the idle
     /// fiber. Nothing returns the character to idle afterwards.
     /// </summary>
-    public void PlayClampedAnim(string anim, float delay)
+    public void PlayClampedAnim(string anim, float delay = 0.0f)
     {
         if (spine == null)
         {

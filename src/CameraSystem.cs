@@ -1,0 +1,8 @@
+using ECS;
+
+/// <summary>
+/// The board camera's system. Other systems only look it up.
+/// </summary>
+public class CameraSystem : MonoBehaviourSystem<CameraSystem>
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The kind of piece an entity is.
+/// </summary>
+public class Identifiable : ECS.Component
+{
+    public EntityType Id { get; set; }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a power piece.
+/// </summary>
+public class Power : ECS.Component
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An Instantiator for UI prefabs.
+/// </summary>
+public class UIInstantiator : Instantiator
+{
+}

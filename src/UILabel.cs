@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A text label.
+/// </summary>
+public class UILabel : MonoBehaviour
+{
+    public string text;
+}
