@@ -1,0 +1,9 @@
+/// <summary>
+/// Placeholder.
+/// </summary>
+public static class PiecesDemo
+{
+    public static void Run(Level level)
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Placeholder.
+/// </summary>
+public static class PiggyBankDemo
+{
+    public static void Run()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Placeholder.
+/// </summary>
+public static class PreviewDemo
+{
+    public static void Run()
+    {
+    }
+}
