@@ -30,8 +30,12 @@ public class GameObjectPool
         return go;
     }
 
+    /// <summary>
+    /// Deactivates the clone and keeps it, taken out of its parent so that it outlives the parent.
+    /// </summary>
     public void Destroy(GameObject go)
     {
+        go.transform.SetParent(null, false);
         go.SetActive(false);
         pooled.Push(go);
     }
