@@ -76,16 +76,18 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies the serialized fields (public, or marked SerializeField; not NonSerialized) of the
-        /// project types in the source's hierarchy, pointing objects of the cloned tree at their clones.
+        /// source's types below Component, pointing objects of the cloned tree at their clones.
         /// </summary>
         internal static void CopySerializedFields(
             Component source, Component target, Dictionary<Object, Object> clones)
         {
-            for (var type = source.GetType(); type.Namespace != "UnityEngine"; type = type.BaseType)
+            for (var type = source.GetType(); type != typeof(Component); type = type.BaseType)
             {
+                // The engine's own components keep all their settings.
+                bool engineType = type.Namespace == "UnityEngine";
                 foreach (var field in type.GetFields(Declared))
                 {
-                    bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField));
+                    bool serialized = engineType || field.IsPublic || field.IsDefined(typeof(SerializeField));
                     if (!serialized || field.IsDefined(typeof(NonSerializedAttribute)))
                     {
                         continue;
