@@ -11,11 +11,10 @@ public class CollectGoalPreviewIcon : MonoBehaviour
     public void Initialize(World world, CCBLevel.CollectGoal collectGoal, LevelDifficulty difficulty)
     {
         var entity = world.CreateEntity();
-        entity.AddComponent<Identifiable>().Id = collectGoal.type;
         entity.AddComponent<Transform2d>();
         var renderable = entity.AddComponent<Renderable>();
         renderable.PrefabId = collectGoal.type;
-        renderable.GameObjectChanged += r =>
+        renderable.GameObjectChanged += (r) =>
         {
             r.GameObject.SetLayerRecursively(gameObject.layer);
             r.Transform.SetParent(transform, false);

@@ -11,7 +11,7 @@ public class EntityPrefabDatabase : ScriptableObject
 
     public GameObject GetPrefab(EntityType type)
     {
-        return entries.Find(e => e.type == type).prefab;
+        return entries.Find((e) => e.type == type).prefab;
     }
 
     /// <summary>

@@ -27,15 +27,17 @@ public class Instantiator : MonoBehaviour
 
     private void SetProperties()
     {
-        foreach (var component in instance.GetComponents<MonoBehaviour>())
+        var components = instance.GetComponents<MonoBehaviour>();
+        for (int i = 0; i < components.Length; i++)
         {
+            var component = components[i];
             foreach (var property in component.GetType().GetProperties())
             {
                 if (property.GetCustomAttribute<SerializePropertyAttribute>() == null)
                 {
                     continue;
                 }
-                var value = propertyValues.Find(v => v.name == property.Name);
+                var value = propertyValues.Find((v) => v.name == property.Name);
                 if (value != null)
                 {
                     property.SetValue(component, value.value);

@@ -24,9 +24,10 @@ public class RenderSystem : ECS.System
             if (renderable.GameObject == null)
             {
                 var go = Object.Instantiate(Database.GetPrefab(renderable.PrefabId));
-                foreach (var visual in go.GetComponents<IVisualComponent>())
+                var visuals = go.GetComponents<IVisualComponent>();
+                for (int j = 0; j < visuals.Length; j++)
                 {
-                    visual.Create(entity);
+                    visuals[j].Create(entity);
                 }
                 renderable.GameObject = go;
             }
@@ -47,9 +48,10 @@ public class RenderSystem : ECS.System
         {
             return;
         }
-        foreach (var visual in go.GetComponents<IVisualComponent>())
+        var visuals = go.GetComponents<IVisualComponent>();
+        for (int i = 0; i < visuals.Length; i++)
         {
-            visual.Destroy();
+            visuals[i].Destroy();
         }
         Object.Destroy(go);
     }

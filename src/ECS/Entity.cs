@@ -15,7 +15,7 @@ namespace ECS
             World = world;
         }
 
-        public World World { get; }
+        public World World { get; private set; }
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -28,7 +28,8 @@ namespace ECS
 
         public T GetComponent<T>() where T : Component
         {
-            components.TryGetValue(typeof(T), out var component);
+            Component component;
+            components.TryGetValue(typeof(T), out component);
             return (T)component;
         }
 

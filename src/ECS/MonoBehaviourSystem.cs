@@ -9,7 +9,12 @@ namespace ECS
     /// </summary>
     public abstract class MonoBehaviourSystem<T> : MonoBehaviour, ISystem where T : MonoBehaviourSystem<T>
     {
-        public List<Entity> Entities { get; } = new List<Entity>();
+        private readonly List<Entity> entities = new List<Entity>();
+
+        public List<Entity> Entities
+        {
+            get { return entities; }
+        }
 
         protected virtual void SetComponentTypes(System.ComponentList components)
         {
@@ -35,11 +40,34 @@ namespace ECS
         {
         }
 
-        void ISystem.SetComponentTypes(System.ComponentList components) => SetComponentTypes(components);
-        void ISystem.Initialize(World world) => Initialize(world);
-        void ISystem.EntityAdded(Entity e) => EntityAdded(e);
-        void ISystem.EntityRemoved(Entity e) => EntityRemoved(e);
-        void ISystem.Step(float dt) => Step(dt);
-        void ISystem.Destroy() => Destroy();
+        void ISystem.SetComponentTypes(System.ComponentList components)
+        {
+            SetComponentTypes(components);
+        }
+
+        void ISystem.Initialize(World world)
+        {
+            Initialize(world);
+        }
+
+        void ISystem.EntityAdded(Entity e)
+        {
+            EntityAdded(e);
+        }
+
+        void ISystem.EntityRemoved(Entity e)
+        {
+            EntityRemoved(e);
+        }
+
+        void ISystem.Step(float dt)
+        {
+            Step(dt);
+        }
+
+        void ISystem.Destroy()
+        {
+            Destroy();
+        }
     }
 }

@@ -14,16 +14,26 @@ namespace ECS
         /// </summary>
         public class ComponentList
         {
-            internal List<Type> Types { get; } = new List<Type>();
+            private readonly List<Type> types = new List<Type>();
+
+            internal List<Type> Types
+            {
+                get { return types; }
+            }
 
             public ComponentList Add<T>() where T : Component
             {
-                Types.Add(typeof(T));
+                types.Add(typeof(T));
                 return this;
             }
         }
 
-        public List<Entity> Entities { get; } = new List<Entity>();
+        private readonly List<Entity> entities = new List<Entity>();
+
+        public List<Entity> Entities
+        {
+            get { return entities; }
+        }
 
         protected virtual void SetComponentTypes(ComponentList components)
         {
@@ -49,11 +59,34 @@ namespace ECS
         {
         }
 
-        void ISystem.SetComponentTypes(ComponentList components) => SetComponentTypes(components);
-        void ISystem.Initialize(World world) => Initialize(world);
-        void ISystem.EntityAdded(Entity e) => EntityAdded(e);
-        void ISystem.EntityRemoved(Entity e) => EntityRemoved(e);
-        void ISystem.Step(float dt) => Step(dt);
-        void ISystem.Destroy() => Destroy();
+        void ISystem.SetComponentTypes(ComponentList components)
+        {
+            SetComponentTypes(components);
+        }
+
+        void ISystem.Initialize(World world)
+        {
+            Initialize(world);
+        }
+
+        void ISystem.EntityAdded(Entity e)
+        {
+            EntityAdded(e);
+        }
+
+        void ISystem.EntityRemoved(Entity e)
+        {
+            EntityRemoved(e);
+        }
+
+        void ISystem.Step(float dt)
+        {
+            Step(dt);
+        }
+
+        void ISystem.Destroy()
+        {
+            Destroy();
+        }
     }
 }

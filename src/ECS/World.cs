@@ -35,7 +35,7 @@ namespace ECS
 
         public T GetSystem<T>() where T : class
         {
-            return systems.Find(system => system is T) as T;
+            return systems.Find((system) => system is T) as T;
         }
 
         public void Update(float dt)

@@ -23,7 +23,7 @@ namespace Fibers
                 Handler = handler;
             }
 
-            internal OnExitHandler Handler { get; }
+            internal OnExitHandler Handler { get; private set; }
         }
 
         // The running routine and the ones it nested, outermost first, each with its exit handler.
@@ -68,13 +68,16 @@ namespace Fibers
                 if (!running)
                 {
                     Pop();
+                    continue;
                 }
-                else if (top.Current is IEnumerator nested)
+                var nested = top.Current as IEnumerator;
+                var onExit = top.Current as OnExit;
+                if (nested != null)
                 {
                     stack.Add(nested);
                     handlers.Add(null);
                 }
-                else if (top.Current is OnExit onExit)
+                else if (onExit != null)
                 {
                     handlers[handlers.Count - 1] = onExit.Handler;
                 }
@@ -103,7 +106,10 @@ namespace Fibers
             var handler = handlers[last];
             stack.RemoveAt(last);
             handlers.RemoveAt(last);
-            handler?.Invoke();
+            if (handler != null)
+            {
+                handler();
+            }
         }
     }
 }

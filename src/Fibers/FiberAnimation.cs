@@ -37,7 +37,7 @@ namespace Fibers
                 var keys = curve.keys;
                 duration = keys[keys.Length - 1].time;
             }
-            return Animate(duration, curve, v => transform.localScale = Vector3.LerpUnclamped(from, to, v));
+            return Animate(duration, curve, (v) => transform.localScale = Vector3.LerpUnclamped(from, to, v));
         }
     }
 }

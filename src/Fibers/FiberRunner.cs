@@ -35,7 +35,7 @@ namespace Fibers
             {
                 fibers[i].Step();
             }
-            fibers.RemoveAll(fiber => fiber.IsTerminated);
+            fibers.RemoveAll((fiber) => fiber.IsTerminated);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Fibers
 
         public bool IsDone()
         {
-            return fibers.TrueForAll(fiber => fiber.IsTerminated);
+            return fibers.TrueForAll((fiber) => fiber.IsTerminated);
         }
     }
 }

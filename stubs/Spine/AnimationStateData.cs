@@ -11,6 +11,6 @@ namespace Spine
             this.skeletonData = skeletonData;
         }
 
-        public float DefaultMix { get; set; }
+        public float DefaultMix { get; }
     }
 }

@@ -14,7 +14,6 @@ namespace Spine
 
         public int BoneIndex
         {
-            get { return boneIndex; }
             set { boneIndex = value; }
         }
     }

@@ -4,7 +4,7 @@ namespace UnityEngine
     /// <summary>
     /// A legacy animation player; keeps only whether it was started.
     /// </summary>
-    public class Animation : Behaviour
+    public class Animation : Component
     {
         public bool isPlaying { get; private set; }
 

@@ -5,15 +5,13 @@ namespace UnityEngine
     /// Plays a clip: it is playing from the start call until the delay and the clip's length have
     /// passed on Time.time.
     /// </summary>
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         private float endTime;
 
         public AudioClip clip { get; set; }
 
         public bool isPlaying => Time.time < endTime;
-
-        public void Play() => PlayDelayed(0f);
 
         public void PlayDelayed(float delay) => endTime = Time.time + delay + clip.length;
     }

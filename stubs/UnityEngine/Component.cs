@@ -15,12 +15,9 @@ namespace UnityEngine
         public override string name
         {
             get { return gameObject.name; }
-            set { gameObject.name = value; }
         }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
         public void GetComponentsInChildren<T>(List<T> results) => gameObject.GetComponentsInChildren(results);
     }

@@ -21,8 +21,6 @@ namespace UnityEngine
         /// </summary>
         public static float InverseLerp(float a, float b, float value) => a == b ? 0f : Clamp01((value - a) / (b - a));
 
-        public static float Min(float a, float b) => a < b ? a : b;
-
         public static int Min(int a, int b) => a < b ? a : b;
 
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;

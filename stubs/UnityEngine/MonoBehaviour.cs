@@ -4,7 +4,7 @@ namespace UnityEngine
     /// <summary>
     /// Base of the project's scripts; the engine calls their Awake and Update.
     /// </summary>
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
     }
 }

@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// A particle effect; keeps only its timings and whether it was started.
+    /// A particle effect; keeps only its timings.
     /// </summary>
     public class ParticleSystem : Component
     {
@@ -10,8 +10,8 @@ namespace UnityEngine
 
         public float startLifetime { get; set; }
 
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
     }
 }

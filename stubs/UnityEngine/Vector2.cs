@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static Vector2 operator *(Vector2 v, float f) => new Vector2(v.x * f, v.y * f);
 
-        public static Vector2 operator *(float f, Vector2 v) => v * f;
-
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);

@@ -4,9 +4,8 @@ namespace Spine.Unity
     /// <summary>The handler of a skeleton component's update.</summary>
     public delegate void UpdateBonesDelegate(ISkeletonAnimation animated);
 
-    /// <summary>A component that animates a skeleton and reports when each update is done.</summary>
+    /// <summary>A component that animates a skeleton.</summary>
     public interface ISkeletonAnimation
     {
-        event UpdateBonesDelegate UpdateComplete;
     }
 }
