@@ -9,7 +9,7 @@ public class AnimatorTests
     [Theory]
     [InlineData("AffectBubble", true)]
     [InlineData("Other", false)]
-    public void BubblesLandInTheTargetAreaThenWobbleOnAffectBubbleAndAreDestroyedAfterTheirBurst(string eventName, bool wobbles)
+    public void OneStreakBlowsOnceAndItsBubblesLandInTheTargetAreaThenWobbleOnAffectBubbleAndAreDestroyedAfterTheirBurst(string eventName, bool wobbles)
     {
         var (level, goals) = GoalTests.Start("big");
         var owl = level.Creator.Characters[0];
@@ -19,6 +19,8 @@ public class AnimatorTests
         owl.Spine.skeletonData.FindAnimation("blow").events[0].Data.name = eventName;
         var landings = new List<Vector3>();
         owl.GoalCollected += (e, goal) => landings.Add(e.GetComponent<Renderable>().Transform.position);
+        var started = new List<string>();
+        owl.AnimationStarted += started.Add;
         Transform bubble = null;
         float wobble = 0;
         int burstFrames = 0;
@@ -50,6 +52,7 @@ public class AnimatorTests
             Assert.InRange(local.y, -50, 0.01f);
         }
         Assert.Equal(3, landings.Count);
+        Assert.Single(started, "blow");
         Assert.InRange(wobble, wobbles ? 1 : 0, wobbles ? 20 : 0.001f);
         Assert.InRange(burstFrames, 7, 9);
         Assert.Null(bubble.parent);
@@ -92,7 +95,8 @@ public class AnimatorTests
     }
 
     /// <summary>
-    /// The bear gets a second bowl animator (its default) for green; both fill one bowl.
+    /// The bear gets a second bowl animator (its default) for green; both fill one bowl, and the
+    /// bear completes only when both goals are done.
     /// </summary>
     [Fact]
     public void BowlSlotsShowTheCollectedImagesInOrderAtTheNextBoneAndEatingCompletesEveryBowl()
@@ -105,6 +109,8 @@ public class AnimatorTests
         var skeleton = bear.Spine.skeleton;
         var target = Vector3.zero;
         var seen = new List<string>();
+        var completedAfter = new List<int>();
+        bear.GoalCompleted += c => completedAfter.Add(seen.Count);
         bear.GoalCollected += (e, goal) =>
         {
             var at = e.GetComponent<Renderable>().Transform.position;
@@ -124,6 +130,7 @@ public class AnimatorTests
         }
 
         Assert.Equal(new[] { "False True cherry - -", "False True cherry leaf -", "True True cherry leaf -", "True True cherry leaf -" }, seen);
+        Assert.Equal(new[] { 4 }, completedAfter);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void CellBackgroundTakesEachCellsTextureColumn()
+    public void CellBackgroundTakesEachCellsTextureColumnAndRebuildsWithoutARemovedCell()
     {
         var level = SmoothBoard((0, 0), (1, 0), (0, 1), (1, 1), (2, 2));
         var mesh = BoardMesh(level, "_CellBackground");
@@ -62,6 +62,11 @@ public class BoardTests
             Assert.Equal(column / 3f, uvs.Min(uv => uv.x), 3);
             Assert.Equal((column + 1) / 3f, uvs.Max(uv => uv.x), 3);
         }
+
+        level.CellBackground.Entities[4].Remove();
+        level.Frames(1);
+        Assert.Equal(4 * 4, mesh.vertices.Length);
+        Assert.Equal(150f, mesh.vertices.Max(v => v.y), 3);
     }
 
     [Fact]
@@ -83,8 +88,8 @@ public class BoardTests
 
     [Theory]
     [InlineData(0b0101, 0)]
-    [InlineData(0b0000, 0)]
     [InlineData(0b0011, 4)]
+    [InlineData(0b0110, 4)]
     [InlineData(0b1100, 4)]
     public void SpreadableMeshOnlyDoCornersNeedsTwoAdjacentDirections(int mask, int quads)
     {

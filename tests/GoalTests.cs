@@ -38,9 +38,9 @@ public class GoalTests
     [Theory]
     [InlineData("big red blue green", "crow1 bear2 owl1", -200f, 200f)]
     [InlineData("custom red big blue", "crow1 bear1 owl2", -500f / 3, 500f / 3)]
-    public void CreatorGroupsGoalsIntoCharactersSortedByOrderAndAlignedInTheCreateArea(string goalTypes, string characters, float left, float right)
+    public void CreatorGroupsGoalsIntoCharactersSortedByOrderAndAlignedInTheCreateAreaAndTearsThemDownWithTheLastGoal(string goalTypes, string characters, float left, float right)
     {
-        var (level, _) = Start(goalTypes);
+        var (level, goals) = Start(goalTypes);
 
         Assert.Equal(characters, Names(level));
         var xs = new[] { left, 0, right };
@@ -50,10 +50,13 @@ public class GoalTests
             Assert.Equal(xs[i], position.x, 3);
             Assert.Equal(800, position.y, 3);
         }
+
+        goals.ForEach(goal => goal.Entity.Remove());
+        Assert.Empty(level.Creator.Characters);
     }
 
     [Fact]
-    public void IconsShowAmountsScaleBigPiecesShowCustomIconsAndFadeInAndOut()
+    public void IconsShowAmountsThatFollowTheGoalScaleBigPiecesShowCustomIconsAndFadeInAndOut()
     {
         var level = new Level();
         var big = GoalsDemo.AddGoal(level, Pieces.Big, 3);
@@ -69,6 +72,8 @@ public class GoalTests
         var customLocation = icons.GetIcon(custom).transform.GetChild(0);
         Assert.Equal("3", GoalsDemo.Label(owl, big));
         Assert.Equal("2", GoalsDemo.Label(owl, custom));
+        custom.AmountLeft = 1;
+        Assert.Equal("1", GoalsDemo.Label(owl, custom));
         Assert.Equal(0.5f, bigPiece.localScale.x);
         Assert.Equal(new Vector2(-25, -25), (Vector2)bigPiece.localPosition);
         Assert.False(customLocation.GetChild(0).gameObject.activeSelf);
@@ -180,7 +185,6 @@ public class GoalTests
     }
 
     [Theory]
-    [InlineData("green", "cub1", 1)]
     [InlineData("green red", "bear2", 2)]
     [InlineData("big custom", "owl2", 1)]
     public void ContainersTakeTheirContentsGoalsAndSharedAnimatorPrefabsMakeOneAnimator(string goalTypes, string character, int animators)

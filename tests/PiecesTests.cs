@@ -141,6 +141,7 @@ public class PiecesTests
         Assert.Equal(new Vector2(100, 100), plain.GetComponent<Transform2d>().Position);
         Assert.All(outlines, outline => Assert.False(outline.activeSelf));
         Assert.False(Source(level.MergePowerSound).isPlaying);
+        Assert.False(Source(level.MergeSound).isPlaying);
 
         merger.Merge(late);
         level.Frames(1);
@@ -189,10 +190,12 @@ public class PiecesTests
 
         merger.Merge(second);
         level.Frames(1);
-        var probe = PiecesDemo.Outline(second).GetComponent<Probe>();
-        int updates = probe == null ? 0 : probe.Updates;
+        // Only the outline that was on the removed piece can have gone with it, and it has the probe.
+        var outline = PiecesDemo.Outline(second);
+        var probe = outline.GetComponent<Probe>() ?? outline.AddComponent<Probe>();
+        int updates = probe.Updates;
         level.Frames(1);
-        Assert.True(probe == null || probe.Updates > updates, "the pool gave out an outline destroyed with its piece");
+        Assert.True(probe.Updates > updates, "the pool gave out an outline destroyed with its piece");
     }
 
     /// <summary>

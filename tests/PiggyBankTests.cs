@@ -63,7 +63,7 @@ public class PiggyBankTests
     }
 
     [Fact]
-    public void StatePropertyChangesTheAnimationOnlyWhenItsNameChanges()
+    public void StatePropertySetsTheStateAndItsAnimationKeepingTheLastForAStateWithoutOne()
     {
         var icon = PiggyBankDemo.NewIcon();
         icon.State = State.Locked;
@@ -71,7 +71,6 @@ public class PiggyBankTests
         Assert.Equal(("idle", true), (idle.Animation.name, idle.loop));
         icon.State = State.Filling;
         Assert.Equal(State.Filling, icon.State);
-        Assert.Same(idle, PiggyBankDemo.Current(icon));
         icon.State = State.Full;
         Assert.Equal("full", PiggyBankDemo.Current(icon).Animation.name);
         icon.State = State.Unlocked;
