@@ -34,13 +34,13 @@ public class CollectGoalBubbles : CollectGoalAnimator
     private AudioSource playingSound;
 	
     /// <summary>
-    /// Local x lies in [-w/2, 0] and y in [-h/2, 0]. For a 200x100 element that gives x in [-100,
-    /// 0] and y in [-50, 0].
+    /// Local x lies in [-w/2, w/2] and y in [-h/2, h/2]. For a 200x100 element that gives x in
+    /// [-100, 100] and y in [-50, 50].
     /// </summary>
     private Vector3 GetRandomPositionInArea(UIElement element)
 	{
-		return element.transform.TransformPoint(new Vector3(-element.Size.x * 0.5f + UnityEngine.Random.value * element.Size.x * 0.5f,
-																		-element.Size.y * 0.5f + UnityEngine.Random.value * element.Size.y * 0.5f,
+		return element.transform.TransformPoint(new Vector3(-element.Size.x * 0.5f + UnityEngine.Random.value * element.Size.x,
+																		-element.Size.y * 0.5f + UnityEngine.Random.value * element.Size.y,
 																		 0));
 	}
 
@@ -68,8 +68,7 @@ public class CollectGoalBubbles : CollectGoalAnimator
 
 	protected override void Initialized()
 	{
-        // Default bucket, but DoStep also steps it.
-        bubbleLogic = new FiberRunner();
+        bubbleLogic = new FiberRunner(FiberBucket.Manual);
 		zSortedTransforms = new List<Transform>();
 
 		zSortedTransforms.Add(Character.transform);

@@ -64,6 +64,7 @@ public class CollectGoalIntoBowl : CollectGoalAnimator
     protected override void Destroyed()
     {
         Character.Spine.UpdateComplete -= SpineOnUpdateComplete;
+        Character.Spine.UpdateComplete -= ShowBowlOnly;
 
         if (sharedItemsInBowl.ContainsKey(Character))
         {

@@ -48,8 +48,8 @@ public class AnimatorTests
         foreach (var landing in landings)
         {
             var local = landing - bubbles.bubbleTargetArea.transform.position;
-            Assert.InRange(local.x, -100, 0);
-            Assert.InRange(local.y, -50, 0.01f);
+            Assert.InRange(local.x, -100, 100);
+            Assert.InRange(local.y, -50, 50.01f);
         }
         Assert.Equal(3, landings.Count);
         Assert.Single(started, "blow");
