@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Jobs 1-3: the board's outline and cell background meshes, and spreadable tiles.
+/// The board's outline and cell background meshes, and spreadable tiles.
 /// </summary>
 public static class BoardDemo
 {

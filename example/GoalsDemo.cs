@@ -4,7 +4,7 @@ using ECS;
 using UnityEngine;
 
 /// <summary>
-/// Jobs 4-10: characters built from the level's goals, their icons, pieces flying to them through
+/// Characters built from the level's goals, their icons, pieces flying to them through
 /// the bubbles, hit-character and into-the-bowl animators, and the characters' reactions.
 /// </summary>
 public static class GoalsDemo

@@ -4,7 +4,7 @@ using ECS;
 using UnityEngine;
 
 /// <summary>
-/// Jobs 12-13: the match hint blinking a group while the simulation is idle, and pieces sliding
+/// The match hint blinking a group while the simulation is idle, and pieces sliding
 /// onto a merger with a pooled outline and one sound a frame.
 /// </summary>
 public static class PiecesDemo

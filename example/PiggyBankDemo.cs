@@ -5,7 +5,7 @@ using UnityEngine;
 using State = VelviNia.PuzzleGame.PiggyBank.PiggyBankManager.PiggyBankState;
 
 /// <summary>
-/// Jobs 14-15: the piggy-bank view shows its indicator while the icon plays the collect animation,
+/// The piggy-bank view shows its indicator while the icon plays the collect animation,
 /// then closes; the icon's states and its emptying.
 /// </summary>
 public static class PiggyBankDemo

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Job 11: the goal preview shows a level's three goals at each difficulty.
+/// The goal preview shows a level's three goals at each difficulty.
 /// </summary>
 public static class PreviewDemo
 {

@@ -20,7 +20,7 @@ public static class Program
     }
 
     /// <summary>
-    /// Job 16: ends the level as leaving its scene does, then prints what is left of its meshes and
+    /// Ends the level as leaving its scene does, then prints what is left of its meshes and
     /// characters.
     /// </summary>
     private static void End(Level level)

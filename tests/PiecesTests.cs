@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 12 and 13, the match hint and the merge, and the render rules they rest on.
+/// The match hint and the merge, and the render rules they rest on.
 /// </summary>
 public class PiecesTests
 {
