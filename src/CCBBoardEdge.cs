@@ -168,8 +168,7 @@ public class CCBBoardEdge : MonoBehaviourSystem<CCBBoardEdge>
 			direction += directions.Length;
 		}
 		direction %= directions.Length;
-		var p = new Point(position.x + directions[direction].x, position.y + directions[direction].y);
-		return p;
+		return new Point(position.x + directions[direction].x, position.y + directions[direction].y);
 	}
 
 	/// <summary>

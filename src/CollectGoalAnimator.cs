@@ -182,7 +182,7 @@ public class CollectGoalAnimator : MonoBehaviour
         var rederable = collectedEntity.AddComponent<Renderable>();
 
         //create a copy of the entity to fly around in bubbles mode
-        var transform2D = collectedEntity.AddComponent<Transform2d>();
+        collectedEntity.AddComponent<Transform2d>();
 
         var identifiable = collectedEntity.AddComponent<Identifiable>();
         identifiable.Id = e.GetComponent<Identifiable>().Id;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Fibers;
 using ECS;
-using Fibers;
 using JetBrains.Annotations;
 using TactileModules.Particles;
 using TactileModules.Validation;
@@ -298,7 +297,7 @@ public class CollectGoalCharacter : MonoBehaviour
 
         if (delay > 0.0f)
         {
-            var entry = spine.state.AddAnimation(0, anim, false, delay);
+            spine.state.AddAnimation(0, anim, false, delay);
         }
         else
         {

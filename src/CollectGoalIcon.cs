@@ -36,7 +36,7 @@ public class CollectGoalIcon : MonoBehaviour
         renderable.PrefabId = goal.Entity.GetComponent<Identifiable>().Id;
         renderable.GameObjectChanged += OnGameObjectChanged;
 
-        var transform2d = goalEntity.AddComponent<Transform2d>();
+        goalEntity.AddComponent<Transform2d>();
 
         var matchable = goalEntity.AddComponent<Matchable>();
         matchable.GroupSize = 1;
@@ -124,7 +124,7 @@ public class CollectGoalIcon : MonoBehaviour
         }
 
         // Update the transform2d position
-        renderable.Entity.GetComponent<Transform2d>().Position = (Vector2)renderable.GameObject.transform.localPosition;
+        renderable.Entity.GetComponent<Transform2d>().Position = renderable.GameObject.transform.localPosition;
     }
 
     /// <summary>

@@ -184,9 +184,7 @@ public class CollectGoalIntoBowl : CollectGoalAnimator
 		// Aims at the bone for the next free place, clamped to the last bone: with 3 bones and 5
 		// pieces, pieces go to bone 2.
 		var bone = bowlBones[Mathf.Min(bowlBones.Length - 1, currentItemsInBowl.Count)];
-		var pos = Character.Spine.transform.TransformPoint(new Vector3(bone.worldX, bone.worldY ,0));
-		
-		return pos;
+		return Character.Spine.transform.TransformPoint(new Vector3(bone.worldX, bone.worldY ,0));
 	}
 
 	protected override void CollectEnded(ECS.Entity e, CollectGoal goal, bool isLast, bool animatorGoalReached, bool goalReached, int streakIndex)

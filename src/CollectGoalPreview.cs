@@ -64,8 +64,7 @@ public class CollectGoalPreview : MonoBehaviour
 
         for (int i = 0; i < icons.Count; i++)
         {
-            var tran = icons[i].transform;
-            tran.localPosition = new Vector3(-totalWidth * 0.5f + totalSegment * i + totalSegment * 0.5f, 0.0f, 0.0f);
+            icons[i].transform.localPosition = new Vector3(-totalWidth * 0.5f + totalSegment * i + totalSegment * 0.5f, 0.0f, 0.0f);
         }
     }
 }

@@ -31,8 +31,10 @@ public class Instantiator : MonoBehaviour
         for (int i = 0; i < components.Length; i++)
         {
             var component = components[i];
-            foreach (var property in component.GetType().GetProperties())
+            var properties = component.GetType().GetProperties();
+            for (int j = 0; j < properties.Length; j++)
             {
+                var property = properties[j];
                 if (property.GetCustomAttribute<SerializePropertyAttribute>() == null)
                 {
                     continue;

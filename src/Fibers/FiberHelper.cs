@@ -28,9 +28,9 @@ namespace Fibers
 
         public static IEnumerator RunSerial(params IEnumerator[] routines)
         {
-            foreach (var routine in routines)
+            for (int i = 0; i < routines.Length; i++)
             {
-                yield return routine;
+                yield return routines[i];
             }
         }
     }
